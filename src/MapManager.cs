@@ -56,7 +56,7 @@ public class MapManager : SingletonGameObject<MapManager>
 
         int gameStatus = (int)GameManager.Instance.gs;
 
-        if (gameStatus == (int)GameState.LobbyMove || gameStatus == (int)GameState.Pause)
+        if (gameStatus == (int)GameState.LobbyMove || gameStatus == (int)GameState.Pause || gameStatus == (int)GameState.Ready)
         {
             curMap = Instantiate(Resources.Load("Objects/Prefab/Stage"), new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
             curMap.transform.localScale = Vector3.one;

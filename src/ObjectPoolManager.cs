@@ -60,6 +60,7 @@ public class ObjectPoolManager : MonoBehaviour
 	{
 		switch (type)
 		{
+			case enumParticleType.touchEffect:
 			case enumParticleType.EffectUI:
 				
 				return type.ToString();

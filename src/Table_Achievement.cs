@@ -48,7 +48,7 @@ public class Table_Achievement
 	{
 		dataDic.Clear();
 		var _AssetString = Encoding.UTF8.GetString(mydata.bytes);
-		var _DecAssetString = AES256Cipher.AES_decrypt(_AssetString, "");
+		var _DecAssetString = AES256Cipher.AES_decrypt(_AssetString);
 		string[] rows = _DecAssetString.Split (new string[] { "\n" } , StringSplitOptions.None);
 
 		for (int rowNo= 2; rowNo < rows.Length; rowNo++)

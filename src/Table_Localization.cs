@@ -48,7 +48,7 @@ public class Table_Localization
 	{
 		dataDic.Clear();
 		var _AssetString = Encoding.UTF8.GetString(mydata.bytes);
-		var _DecAssetString = AES256Cipher.AES_decrypt(_AssetString, "");
+		var _DecAssetString = AES256Cipher.AES_decrypt(_AssetString);
 		string[] row = _DecAssetString.Split(new string[] { "\n" }, StringSplitOptions.None);
 
 		for (int i = 0; i < row.Length; i++)

@@ -87,10 +87,9 @@ public class UIMain : UIBase
 		today = DateTime.Now;
 		if(today < this.NextADShowedTime)
 		{
-			// Only the Seconds component (0 to 59) of the difference is used, so a gap of 2 min 30
-			// s gives 30, not 150. Mathf.Abs has no effect here because today is earlier than
-			// NextADShowedTime.
-			UserInfo.AdsRewardTime = Mathf.Abs((NextADShowedTime - today).Seconds);
+			// The whole remaining time is used, so a gap of 2 min 30 s gives 150. Mathf.Abs has no
+			// effect here because today is earlier than NextADShowedTime.
+			UserInfo.AdsRewardTime = Mathf.Abs((float)(NextADShowedTime - today).TotalSeconds);
 		}
 		//광고시청
 		this._txtAdsTime.gameObject.SetActive(UserInfo.AdsRewardTime > 0);

@@ -1,0 +1,10 @@
+namespace DataTables
+{
+    /// <summary>
+    /// UIBubbleList and UIBubbleCell import this namespace; the tables themselves are the global
+    /// Table_* classes read through DataLoader.
+    /// </summary>
+    internal static class DataTableNamespace
+    {
+    }
+}
