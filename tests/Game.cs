@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -36,25 +37,34 @@ public static class Game
         EngineHost.Run(3);
     }
 
+    /// <summary>
+    /// The game's static fields as a new process has them, taken before any start.
+    /// </summary>
+    static readonly Dictionary<FieldInfo, object> FirstStatics = typeof(GameManager).Assembly.GetTypes()
+        .Where(t => !t.IsGenericTypeDefinition && t.Namespace != "UnityEngine" && t.Namespace != "GameServer")
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly)
+        .ToDictionary(f => f, f => f.GetValue(null));
+
     static void ClearStatics()
     {
+        foreach (var pair in FirstStatics)
+        {
+            pair.Key.SetValue(null, pair.Value);
+        }
+
         foreach (var type in typeof(GameManager).Assembly.GetTypes())
         {
-            if (type.IsGenericTypeDefinition || type.Namespace == "UnityEngine" || type.Namespace == "GameServer")
-            {
-                continue;
-            }
-
-            for (var b = type.BaseType; b != null; b = b.BaseType)
+            for (var b = type.BaseType; b != null && !type.IsGenericTypeDefinition; b = b.BaseType)
             {
                 if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(SingletonGameObject<>))
                 {
                     b.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
                 }
             }
-
-            type.TypeInitializer?.Invoke(null, null);
         }
+
+        UserInfo.Release();
     }
 
     public static T Top<T>() where T : UIBase
