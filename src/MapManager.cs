@@ -49,6 +49,8 @@ public class MapManager : SingletonGameObject<MapManager>
     {
         updateRoutine = true;
         stageN = 0;
+        BalanceXIDX = 0;
+        endStage = false;
         liUpPos = new List<Vector3>();
         liDownPos = new List<Vector3>();
         templiUpPos = new List<Vector3>();
