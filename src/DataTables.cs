@@ -1,10 +1,5 @@
+// UIBubbleList and UIBubbleCell import this namespace; the tables themselves are the global
+// Table_* classes read through DataLoader.
 namespace DataTables
 {
-    /// <summary>
-    /// UIBubbleList and UIBubbleCell import this namespace; the tables themselves are the global
-    /// Table_* classes read through DataLoader.
-    /// </summary>
-    internal static class DataTableNamespace
-    {
-    }
 }

@@ -13,7 +13,8 @@ public class SingletonGameObject<T> : MonoBehaviour where T : class
 	{
 		get
 		{
-			if (_instance == null)
+			// A destroyed instance (as after RestartGame) is looked up again.
+			if (_instance as Object == null)
 			{
 				_instance = FindObjectOfType(typeof(T)) as T;
 			}

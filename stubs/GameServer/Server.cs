@@ -32,6 +32,12 @@ namespace GameServer
         static readonly JsonSerializerOptions SaveOptions = new JsonSerializerOptions { IncludeFields = true };
 
         public bool RequireUpdate;
+
+        /// <summary>
+        /// Test hook: when not 0, the next answer carries this code (and no result) instead.
+        /// </summary>
+        public volatile int NextError;
+
         public string BaseUrl { get; private set; }
 
         readonly string _saveFile;
@@ -201,6 +207,12 @@ namespace GameServer
 
         object Answer(string path, NameValueCollection form)
         {
+            int error = NextError;
+            if (error != 0)
+            {
+                NextError = 0;
+                return Reply(error);
+            }
             Func<User, NameValueCollection, object> handler;
             switch (path)
             {

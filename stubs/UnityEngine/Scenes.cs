@@ -12,14 +12,24 @@ namespace UnityEngine
             if (name == "Logo")
             {
                 Make("LogoManager", null, "LogoManager");
+                MakeUIRoot();
                 return;
             }
             GameObject cam = Make("Main Camera", null, "Camera", "CamMove");
             cam.tag = "MainCamera";
             cam.transform.localPosition = new Vector3(0f, 0f, -10f);
+            MakeUIRoot();
+            Make("mainScene", null, "mainScene");
+        }
+
+        /// <summary>
+        /// The NGUI root that UIManager opens screens and popups under; in Logo it holds the boot's
+        /// error popups.
+        /// </summary>
+        private static void MakeUIRoot()
+        {
             GameObject uiRoot = Make("UI Root", null);
             Make("UICamera", uiRoot.transform, "Camera", "UICamera").GetComponent<Camera>().orthographicSize = 1f;
-            Make("mainScene", null, "mainScene");
         }
 
         /// <summary>
