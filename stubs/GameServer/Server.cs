@@ -286,7 +286,7 @@ namespace GameServer
             if (user == null)
             {
                 code = (int)enumReturnCode.S_OK;
-                user = new User { UserKey = _nextUserKey++, PrizeKey = _prizeKeys[0], PrizeTime = DateTime.UtcNow };
+                user = new User { UserKey = _nextUserKey++, PrizeKey = _prizeKeys[0], PrizeTime = DateTime.UtcNow.AddSeconds(_prizes[_prizeKeys[0]].CoolTime) };
                 user.OSID = osid.Length > 0 ? osid : "guest-" + user.UserKey;
                 for (int c = 1; c <= 4; c++)
                 {
