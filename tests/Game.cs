@@ -67,6 +67,26 @@ public static class Game
         UserInfo.Release();
     }
 
+    /// <summary>
+    /// What the game and its stand-ins print while the action runs.
+    /// </summary>
+    public static string Printed(Action action)
+    {
+        var console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        return output.ToString();
+    }
+
     public static T Top<T>() where T : UIBase
     {
         return SingletonGameObject<UIManager>.Instance.GetCurUI() as T;

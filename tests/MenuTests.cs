@@ -7,22 +7,6 @@ using Xunit;
 
 public class MenuTests
 {
-    static string Printed(Action action)
-    {
-        var before = Console.Out;
-        var text = new StringWriter();
-        Console.SetOut(text);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(before);
-        }
-        return text.ToString();
-    }
-
     static bool Shown(string path)
     {
         return Game.Find<Transform>(path) != null;
@@ -89,7 +73,7 @@ public class MenuTests
         Assert.Equal(1, UserInfo.NoAds);
         Assert.Equal(jewels, UserInfo.TotalJewel);
         Assert.False(Game.Find<UIButton>("Icons/noads").isEnabled);
-        Assert.DoesNotContain("show banner", Printed(() =>
+        Assert.DoesNotContain("show banner", Game.Printed(() =>
         {
             Game.Click("Icons/Shop");
             Game.Click("_backBtn");
@@ -204,7 +188,7 @@ public class MenuTests
         for (var n = 0; n < limit; n++)
         {
             var jewels = UserInfo.TotalJewel;
-            var printed = Printed(() =>
+            var printed = Game.Printed(() =>
             {
                 Game.Click("Icons/rewardAds");
                 EngineHost.Run(1);

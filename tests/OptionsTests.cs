@@ -7,16 +7,6 @@ using Xunit;
 
 public class OptionsTests
 {
-    static string Output(Action action)
-    {
-        var old = Console.Out;
-        var writer = new StringWriter();
-        Console.SetOut(writer);
-        action();
-        Console.SetOut(old);
-        return writer.ToString();
-    }
-
     static void PlayRound()
     {
         Game.Click("TouchStartBtn");
@@ -110,7 +100,7 @@ public class OptionsTests
         Assert.Equal(jewels, UserInfo.TotalJewel);
         Assert.Equal("icon_facebook", Game.Find<UISprite>("_btnAccount/account").spriteName);
 
-        Assert.Contains("OpenURL: https://www.facebook.com/", Output(() => Game.Click("_frameSetup/_btnAccount")));
+        Assert.Contains("OpenURL: https://www.facebook.com/", Game.Printed(() => Game.Click("_frameSetup/_btnAccount")));
         Game.Click("_backBtn");
         EngineHost.Step();
         Assert.Null(Game.Find<UISprite>("guestIcon"));
@@ -132,7 +122,7 @@ public class OptionsTests
 
         Game.Click("_framePolicy/_btnRestore");
         Assert.NotNull(Game.Top<UIOption>());
-        Assert.Contains("OpenURL: market://details?id=com.examplestudio.BubblePop", Output(() => Game.Click("_btnMarket")));
+        Assert.Contains("OpenURL: market://details?id=com.examplestudio.BubblePop", Game.Printed(() => Game.Click("_btnMarket")));
         Game.Click("_backBtn");
         EngineHost.Step();
         Assert.NotNull(Game.Top<UIMain>());
@@ -259,7 +249,7 @@ public class OptionsTests
         Game.Click("BubbleGridCell1/bubble_slot");
         EngineHost.Step();
         Assert.Equal(100, Progress("achievement_bubble_1"));
-        var screens = Output(() =>
+        var screens = Game.Printed(() =>
         {
             Game.Click("_backBtn");
             EngineHost.Step();
@@ -270,7 +260,7 @@ public class OptionsTests
         Assert.Contains("ShowLeaderboardUI", screens);
 
         Game.Start();
-        Assert.DoesNotContain("ReportProgress", Output(PlayRound));
+        Assert.DoesNotContain("ReportProgress", Game.Printed(PlayRound));
     }
 
     [Fact]

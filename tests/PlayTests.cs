@@ -45,23 +45,6 @@ public class PlayTests
         return EngineHost.AllObjects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).ToArray();
     }
 
-    static string Capture(Action action)
-    {
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-
-        return output.ToString();
-    }
-
     [Fact]
     public void RoundScoresEachJumpScrollsMakesLinesAndEndsOnALineWithTheResult()
     {
@@ -81,7 +64,7 @@ public class PlayTests
         Assert.Equal((taps + 1).ToString(), Game.Label("_txtScore"));
         Assert.Equal((jewels + UserInfo.CurGainJewel).ToString(), Game.Label("Jewel/_txtJewel"));
 
-        var output = Capture(() => EngineHost.Run(10));
+        var output = Game.Printed(() => EngineHost.Run(10));
         var result = Game.Top<UIGameResult>();
         Assert.NotNull(result);
         Assert.DoesNotContain(All<AudioSource>(), a => a.isPlaying && a.clip.name == "main_1");
@@ -134,7 +117,7 @@ public class PlayTests
         Game.Start();
         Game.Click("TouchStartBtn");
         EngineHost.Run(5);
-        var output = Capture(() =>
+        var output = Game.Printed(() =>
         {
             Game.Click("ShareBtn");
             EngineHost.Run(0.2f);
@@ -166,7 +149,7 @@ public class PlayTests
     public void EveryThirdFinishedRoundShowsAnInterstitialUnlessNoAds()
     {
         Game.Start();
-        var output = Capture(() =>
+        var output = Game.Printed(() =>
         {
             for (var round = 0; round < 3; round++)
             {
@@ -181,7 +164,7 @@ public class PlayTests
 
         Game.Start();
         UserInfo.NoAds = 1;
-        output = Capture(() =>
+        output = Game.Printed(() =>
         {
             for (var round = 0; round < 3; round++)
             {
