@@ -87,6 +87,14 @@ public static class Game
         return output.ToString();
     }
 
+    /// <summary>
+    /// Whether the sound manager is playing the named clip (any clip when none is named).
+    /// </summary>
+    public static bool Playing(string clip = null)
+    {
+        return SingletonGameObject<SoundManager>.Instance.GetComponents<AudioSource>().Any(s => s.isPlaying && (clip == null || s.clip.name == clip));
+    }
+
     public static T Top<T>() where T : UIBase
     {
         return SingletonGameObject<UIManager>.Instance.GetCurUI() as T;

@@ -24,11 +24,6 @@ public class OptionsTests
         return progress;
     }
 
-    static bool Playing(string clip = null)
-    {
-        return SingletonGameObject<SoundManager>.Instance.GetComponents<AudioSource>().Any(s => s.isPlaying && (clip == null || s.clip.name == clip));
-    }
-
     static void Escape()
     {
         Input.PressKey(KeyCode.Escape);
@@ -79,7 +74,7 @@ public class OptionsTests
         Game.Start(sameData: true);
         Game.Click("TouchStartBtn");
         EngineHost.Step();
-        Assert.False(Playing());
+        Assert.False(Game.Playing());
     }
 
     [Fact]
@@ -216,8 +211,8 @@ public class OptionsTests
         Game.Start();
         Game.Click("TouchStartBtn");
         EngineHost.Step();
-        Assert.True(Playing("main_1"));
-        Assert.True(Playing("popup_1"));
+        Assert.True(Game.Playing("main_1"));
+        Assert.True(Game.Playing("popup_1"));
 
         var player = GameObject.Find("Player").transform;
         foreach (var item in new ObjectBase[] { Make<Jewel>("jewel"), Make<Capsule>("capsule") })
@@ -229,14 +224,14 @@ public class OptionsTests
             item.transform.position = player.position;
         }
         EngineHost.Step();
-        Assert.True(Playing("obtain_Jewel"));
-        Assert.True(Playing("obtain_Capsule"));
+        Assert.True(Game.Playing("obtain_Jewel"));
+        Assert.True(Game.Playing("obtain_Capsule"));
 
         for (int i = 0; i < 3600 && Game.Top<UIGameResult>() == null; i++)
         {
             EngineHost.Step();
         }
-        Assert.False(Playing("main_1"));
+        Assert.False(Game.Playing("main_1"));
     }
 
     [Fact]

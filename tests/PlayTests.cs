@@ -53,7 +53,7 @@ public class PlayTests
         Game.Click("TouchStartBtn");
         Assert.NotNull(Game.Top<UIField>());
         Assert.Equal("1", Game.Label("_txtScore"));
-        Assert.Contains(All<AudioSource>(), a => a.isPlaying && a.clip.name == "main_1");
+        Assert.True(Game.Playing("main_1"));
 
         var taps = Fly(40);
         var stage = UnityEngine.Object.FindObjectOfType<Stage>();
@@ -67,7 +67,7 @@ public class PlayTests
         var output = Game.Printed(() => EngineHost.Run(10));
         var result = Game.Top<UIGameResult>();
         Assert.NotNull(result);
-        Assert.DoesNotContain(All<AudioSource>(), a => a.isPlaying && a.clip.name == "main_1");
+        Assert.False(Game.Playing("main_1"));
         Assert.True(Game.Find<SpriteRenderer>("Player/Sprite").color.a < 0.1f, "the bubble fades");
         Assert.Equal(taps + 1, UserInfo.CurScore);
         Assert.Equal(string.Concat((taps + 1).ToString().Select(d => "num_" + d)),
