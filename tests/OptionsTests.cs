@@ -184,9 +184,11 @@ public class OptionsTests
         Game.Start(sameData: true);
         Assert.Equal(DataLoader.t_textList[2003], Game.Label("_txtDesc"));
         var logo = UnityEngine.Object.FindObjectOfType<LogoManager>();
-        Game.Click("_btnOK");
+        Assert.DoesNotContain("Exception", Game.Printed(() => Game.Click("_btnOK")));
         Assert.True(logo == null);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<LogoManager>());
+        EngineHost.Run(3);
+        Assert.Single(EngineHost.AllObjects, o => o.activeInHierarchy && o.GetComponent<UIPopup>() != null);
+        Assert.Equal(DataLoader.t_textList[2003], Game.Label("_txtDesc"));
     }
 
     [Fact]

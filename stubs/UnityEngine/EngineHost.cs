@@ -40,13 +40,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: pending Starts, Update, LateUpdate, coroutines, 2D triggers, then destroys,
+        /// One frame: destroys asked for since the last frame, pending Starts, Update, LateUpdate, coroutines, 2D triggers, then destroys,
         /// requested screenshots and a pending scene load.
         /// </summary>
         public static void Step()
         {
             frame++;
             Input.BeginFrame();
+            ProcessDestroys();
             RunStarts();
             Broadcast("Update");
             Broadcast("LateUpdate");
