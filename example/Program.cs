@@ -89,8 +89,37 @@ static void Click(string path)
     EngineHost.Step();
 }
 
+static void PrintField()
+{
+    var bubble = GameObject.FindWithTag("Player");
+    var stage = UnityEngine.Object.FindObjectOfType<Stage>();
+    if (bubble == null || stage == null || stage.downPositions == null || stage.downPositions.Count < 2)
+    {
+        return;
+    }
+
+    var position = bubble.transform.position;
+    var i = Math.Clamp(stage.downPositions.FindLastIndex(p => p.x <= position.x), 0, stage.downPositions.Count - 2);
+    var lower = Math.Max(stage.downPositions[i].y, stage.downPositions[i + 1].y);
+    var upper = Math.Min(stage.upPositions[i].y, stage.upPositions[i + 1].y);
+    var sprite = bubble.GetComponentInChildren<SpriteRenderer>()?.sprite;
+    var ahead = EngineHost.AllObjects
+        .Where(o => o.activeInHierarchy && o.GetComponent<ObjectBase>() != null && o.transform.position.x > position.x)
+        .OrderBy(o => o.transform.position.x)
+        .Take(3)
+        .Select(o => o.GetComponent<ObjectBase>().objType + " x " + Number(o.transform.position.x) + " y " + Number(o.transform.position.y));
+    Console.WriteLine("field: bubble x " + Number(position.x) + " y " + Number(position.y) + " size " + Number(bubble.transform.localScale.x)
+        + " sprite " + sprite?.name + "; lower line " + Number(lower) + ", upper line " + Number(upper) + "; ahead: " + string.Join(", ", ahead));
+}
+
+static string Number(float value)
+{
+    return value.ToString("0.00", CultureInfo.InvariantCulture);
+}
+
 static void PrintScreen()
 {
+    PrintField();
     var screens = EngineHost.AllObjects
         .Where(o => o.activeInHierarchy && o.GetComponent<UIBase>() != null && o.GetComponent<UIPanel>() != null)
         .OrderByDescending(o => o.GetComponent<UIPanel>().depth);
@@ -114,6 +143,12 @@ static void PrintScreen()
             if (button != null)
             {
                 Console.WriteLine("  [" + PathOf(t, screen.transform) + "] " + (button.isEnabled ? "enabled" : "disabled"));
+            }
+
+            var sprite = t.GetComponent<UISprite>();
+            if (sprite != null && t.parent.GetComponent<UINumbers>() == null)
+            {
+                Console.WriteLine("  " + PathOf(t, screen.transform) + " (sprite): " + sprite.spriteName);
             }
 
             var numbers = t.GetComponent<UINumbers>();
