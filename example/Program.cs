@@ -104,10 +104,12 @@ static void PrintField()
     var upper = Math.Min(stage.upPositions[i].y, stage.upPositions[i + 1].y);
     var sprite = bubble.GetComponentInChildren<SpriteRenderer>()?.sprite;
     var ahead = EngineHost.AllObjects
-        .Where(o => o.activeInHierarchy && o.GetComponent<ObjectBase>() != null && o.transform.position.x > position.x)
-        .OrderBy(o => o.transform.position.x)
+        .Where(o => o.activeInHierarchy && o.transform.position.x > position.x)
+        .Select(o => o.GetComponent<ObjectBase>())
+        .Where(b => b != null)
+        .OrderBy(b => b.transform.position.x)
         .Take(3)
-        .Select(o => o.GetComponent<ObjectBase>().objType + " x " + Number(o.transform.position.x) + " y " + Number(o.transform.position.y));
+        .Select(b => b.objType + " x " + Number(b.transform.position.x) + " y " + Number(b.transform.position.y));
     Console.WriteLine("field: bubble x " + Number(position.x) + " y " + Number(position.y) + " size " + Number(bubble.transform.localScale.x)
         + " sprite " + sprite?.name + "; lower line " + Number(lower) + ", upper line " + Number(upper) + "; ahead: " + string.Join(", ", ahead));
 }

@@ -40,8 +40,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: destroys asked for since the last frame, pending Starts, Update, LateUpdate, coroutines, 2D triggers, then destroys,
-        /// requested screenshots and a pending scene load.
+        /// One frame: destroys asked for since the last frame, pending Starts, Update, LateUpdate,
+        /// coroutines, 2D triggers, then destroys, requested screenshots and a pending scene load.
         /// </summary>
         public static void Step()
         {
