@@ -171,7 +171,7 @@ public class GameManager : SingletonGameObject<GameManager>
         Destroy(FindObjectOfType<CamMove>());
         float _x = FindObjectOfType<Camera>().transform.position.x;
         gs = GameState.Ready;
-        _x = 0;
+        FindObjectOfType<Camera>().transform.position -= new Vector3(_x, 0, 0);
 
         FindObjectOfType<Camera>().gameObject.AddComponent<CamMove>();
 

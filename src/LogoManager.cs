@@ -43,6 +43,7 @@ public class LogoManager : SingletonGameObject<LogoManager>
         }
         else
         {
+            www.Dispose();
             Initialize();
         }
     }
@@ -56,6 +57,7 @@ public class LogoManager : SingletonGameObject<LogoManager>
             SetString("CountryCode", www.text);
         }
 
+        www.Dispose();
         Initialize();
     }
 

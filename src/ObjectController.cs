@@ -59,7 +59,7 @@ public class ObjectController : SingletonGameObject<ObjectController>
         if (curRandom < curFItemData.Mini)
             return DataLoader.t_item.Data[6].ItemKey;
 
-        return 0;
+        return -1;
     }
 
     public void SpawnObject(float x, float y, int xPos)
@@ -86,6 +86,7 @@ public class ObjectController : SingletonGameObject<ObjectController>
             randomObj = obj.GetComponent<ObjectBase>();
             objList.Add(randomObj);
         }
+        randomObj.transform.position = new Vector3(x, y, 0);
         randomObj.Init((ObjectType) DataLoader.t_item[id].ItemType, id);
     }
 

@@ -85,6 +85,10 @@ public class ProtocolData_GuestSync : ProtocolManager.ProtocolRecvDataBase
             UserInfo.BubbleInfos[bubbles[j].BubbleKey].HaveBubble = true;
         }
 
+        UserInfo.dailyPrize.PrizeKey = dailyPrize.PrizeKey;
+        UserInfo.dailyPrize.CoolTime = dailyPrize.CoolTime;
+        UserInfo.DailyRewardTime = UserInfo.dailyPrize.CoolTime;
+
         for (int j = 0; j < achievements.Length; j++)
         {
             UserInfo.Achievemets[achievements[j].AcvKey].Progress =
@@ -93,17 +97,13 @@ public class ProtocolData_GuestSync : ProtocolManager.ProtocolRecvDataBase
                 achievements[j].Status;
 
             UserInfo.Achievemets[achievements[j].AcvKey].CurAcv = true;
-            // DailyRewardTime is read here before it is reset from the new daily prize below, so
-            // this test sees the previous cooldown.
+            // DailyRewardTime has just been set from the new daily prize above, so a ready daily
+            // prize (0 or less) also raises the achievement popup flag.
             if (UserInfo.Achievemets[achievements[j].AcvKey].Status == 1 || UserInfo.DailyRewardTime <= 0)
             {
                 UserInfo.newAcvPopup = 1;
             }
         }
-
-        UserInfo.dailyPrize.PrizeKey = dailyPrize.PrizeKey;
-        UserInfo.dailyPrize.CoolTime = dailyPrize.CoolTime;
-        UserInfo.DailyRewardTime = UserInfo.dailyPrize.CoolTime;
 
         // Stores the synced OSID and drops the guest flag, so later launches treat this as a
         // linked account.

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class ProtocolManager : SingletonGameObject<ProtocolManager>
 {
-    public static string BaseServerURL = "http://api.gamestudio.example/apple";
+    public static string BaseServerURL = "https://api.gamestudio.example/apple";
     public const string getRESVerAPIURL = "http://api.resourcehost.example/";
 
     public delegate void APIManagerDelegate(string json);
@@ -58,7 +58,7 @@ public class ProtocolManager : SingletonGameObject<ProtocolManager>
         switch (id)
         {
             case API_ID.API_GET_IP_ADDRESS:
-                break;
+                return;
             case API_ID.API_CHECK_APP_VERSION:
                 container = JsonUtility.FromJson<ProtocolData_AppVerCheck>(www.text);
                 break;

@@ -65,14 +65,8 @@ public class ProtocolData_FinishPlay : ProtocolManager.ProtocolRecvDataBase
             }
         }
 
-        if (UserInfo.admobCnt == 0)
+        if (UserInfo.admobCnt == 0 && UserInfo.NoAds != 1)
         {
-            // With NoAds equal to 1 the method ends here, so the achievement checks below do not
-            // run for that game.
-            if (UserInfo.NoAds == 1)
-            {
-                return;
-            }
             UserInfo.admobCnt = 3;
             SingletonGameObject<AdvertiseManager>.Instance.ShowAds(enumAdType.Admob, null);
         }

@@ -12,7 +12,8 @@ public class SoundManager : SingletonGameObject<SoundManager>
 
 	public void Initialize()
 	{
-		gameObject.AddComponent<AudioListener>();
+		if (GetComponent<AudioListener>() == null)
+			gameObject.AddComponent<AudioListener>();
 		audioClipList.Clear();
 		AudioClip[] clips = Resources.LoadAll<AudioClip> ("Sound");
 		for (int idx = 0; idx < clips.Length; idx++) {
@@ -29,8 +30,7 @@ public class SoundManager : SingletonGameObject<SoundManager>
 		}
 		if (isBGM)
 		{
-			return _bgmAudioSource ?? (_bgmAudioSource = audioList.Find(p => (p.isPlaying == false)) ??
-			                                             gameObject.AddComponent<AudioSource>());
+			return _bgmAudioSource ?? (_bgmAudioSource = gameObject.AddComponent<AudioSource>());
 		}
 			
 		var result = audioList.Find(p => (p.isPlaying == false));
@@ -100,6 +100,10 @@ public class SoundManager : SingletonGameObject<SoundManager>
 		if (!audioClipList.ContainsKey(path))
 		{
 			Initialize();
+		}
+		if (!audioClipList.ContainsKey(path))
+		{
+			return;
 		}
 		tempAudioSource.clip = audioClipList[path];
 		tempAudioSource.loop = true;

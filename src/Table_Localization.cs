@@ -49,7 +49,7 @@ public class Table_Localization
 		dataDic.Clear();
 		var _AssetString = Encoding.UTF8.GetString(mydata.bytes);
 		var _DecAssetString = AES256Cipher.AES_decrypt(_AssetString);
-		string[] row = _DecAssetString.Split(new string[] { "\n" }, StringSplitOptions.None);
+		string[] row = _DecAssetString.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
 
 		for (int i = 0; i < row.Length; i++)
 		{

@@ -3,6 +3,7 @@ using System.Text;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Table_Object
 {
@@ -65,7 +66,7 @@ public class Table_Object
 	                                                                                    Priority = colNo < cols.Length ? Convert.ToInt32(cols[colNo++].Trim()) : int.MaxValue,
 	                                                                                    Rate = colNo < cols.Length ? Convert.ToInt32(cols[colNo++].Trim()) : int.MaxValue,
 	                                                                                    Resource = colNo < cols.Length ? cols[colNo++].Trim() : string.Empty,
-	                                                                                    SpawnTime = colNo < cols.Length ? Convert.ToSingle(cols[colNo++].Trim()) : float.MaxValue,
+	                                                                                    SpawnTime = colNo < cols.Length ? Convert.ToSingle(cols[colNo++].Trim(), CultureInfo.InvariantCulture) : float.MaxValue,
 	                                                                                   Usable = colNo < cols.Length ? Convert.ToInt32(cols[colNo++].Trim()) : int.MaxValue
 			});
 		}

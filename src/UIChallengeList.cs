@@ -136,6 +136,7 @@ public class UIChallengeList : UIBase
         // NaN.
         progressBar1.value = System.Convert.ToSingle(UserInfo.Achievemets[curAcvKey[0]].Progress) / System.Convert.ToSingle(DataLoader.t_achievement[UserInfo.Achievemets[curAcvKey[0]].AcvKey].RequireCount); // 0.0~1.0
         // 해금, 잠금 확인
+        slotEnabled1.gameObject.SetActive(false);
         if (UserInfo.Achievemets[curAcvKey[0]].Status == 1) // 잠금 해제
         {
             _rewardBtn1.enabled = true;
@@ -162,6 +163,7 @@ public class UIChallengeList : UIBase
         // empty depending on status.
         _txtPrice2.text = DataLoader.t_achievement[UserInfo.Achievemets[curAcvKey[1]].AcvKey].RewardValue.ToString(); // 도전 미션별의 보상 가격
         // 해금, 잠금 확인
+        slotEnabled2.gameObject.SetActive(false);
         if (UserInfo.Achievemets[curAcvKey[1]].Status == 1) // 잠금 해제
         {
             _rewardBtn2.enabled = true;
@@ -185,6 +187,7 @@ public class UIChallengeList : UIBase
         _descSlot3.text = DataLoader.t_textList[DataLoader.t_achievement[UserInfo.Achievemets[curAcvKey[2]].AcvKey].DesTextKey]; // 도전 미션별의 설명
         _txtPrice3.text = DataLoader.t_achievement[UserInfo.Achievemets[curAcvKey[2]].AcvKey].RewardValue.ToString(); // 도전 미션별의 보상 가격
         // 해금, 잠금 확인
+        slotEnabled3.gameObject.SetActive(false);
         if (UserInfo.Achievemets[curAcvKey[2]].Status == 1) // 잠금 해제
         {
             _rewardBtn3.enabled = true;
@@ -212,6 +215,7 @@ public class UIChallengeList : UIBase
         progressBar4.value = System.Convert.ToSingle(UserInfo.Achievemets[curAcvKey[3]].Progress) / System.Convert.ToSingle(DataLoader.t_achievement[UserInfo.Achievemets[curAcvKey[3]].AcvKey].RequireCount);
         _txtStatus4.text = UserInfo.Achievemets[curAcvKey[3]].Progress.ToString() + "/" + DataLoader.t_achievement[UserInfo.Achievemets[curAcvKey[3]].AcvKey].RequireCount.ToString();
         // 해금, 잠금 확인
+        slotEnabled4.gameObject.SetActive(false);
         if (UserInfo.Achievemets[curAcvKey[3]].Status == 1) // 잠금 해제
         {
             _rewardBtn4.enabled = true;

@@ -63,7 +63,7 @@ public class UIManager : SingletonGameObject<UIManager>
         switch (type)
         {
             case UIType.None:
-                break;
+                return null;
             case UIType.MainMenu:
                 prefaByUiType = Resources.Load<UIBase>("UI/Prefabs/UIMainMenu");
                 break;

@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
 using UnityEngine;
 using Utilities;
 using Xunit;
@@ -32,6 +35,25 @@ public class CoreTests
         EventDelegate.Execute(ok.onClick);
         Assert.Equal(1, clicks);
         Assert.Null(missing);
+        Assert.DoesNotContain(popup.GetComponent<UIPanel>(), ComponentUtil.GetComponentsInChildrenWithoutRoot<UIPanel>(popup.transform));
+    }
+
+    [Fact]
+    public void ObjectTableReadsADotSpawnTimeInACommaCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var data = Encoding.UTF8.GetBytes(AES256Cipher.AES_encrypt("ID,Name\nint,string\n1,Jewel,1,10,1,100,Jewel,1.5,1"));
+            var table = new Table_Object();
+            table.LoadData((TextAsset)Activator.CreateInstance(typeof(TextAsset), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { data }, null));
+            Assert.Equal(1.5f, table[1].SpawnTime);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

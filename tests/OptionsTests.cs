@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Spine.Unity.Examples;
@@ -144,6 +145,9 @@ public class OptionsTests
         Assert.Equal(DataLoader.t_textList[6], Game.Label("_txtDesc"));
         Game.Click("_btnOK");
         Assert.True(EngineHost.QuitRequested);
+
+        Assert.Null(SingletonGameObject<UIManager>.Instance.OpenUI(UIType.None));
+        Assert.Null(Game.Top<UIBase>());
     }
 
     [Fact]
@@ -161,6 +165,14 @@ public class OptionsTests
     [Fact]
     public void ServerErrorPopupsRestartTheGameAndMacConflictWipesPrefs()
     {
+        Game.Start();
+        Assert.DoesNotContain("Exception", Game.Printed(() =>
+        {
+            ProtocolManager.helper.post(API_ID.API_GET_IP_ADDRESS, ProtocolManager.BaseServerURL + "/version/appver", new Dictionary<string, object>());
+            EngineHost.Run(0.1f);
+        }));
+        Assert.NotNull(Game.Top<UIMain>());
+
         Game.Start();
         Game.Server.NextError = (int)API_ERROR.ERR_MACCONFLICT;
         Game.Click("Icons/rewardAds");
@@ -234,6 +246,10 @@ public class OptionsTests
             EngineHost.Step();
         }
         Assert.False(Game.Playing("main_1"));
+
+        var sound = SingletonGameObject<SoundManager>.Instance;
+        sound.PlayBGM(enumBGSource.None);
+        Assert.Single(sound.GetComponents<AudioListener>());
     }
 
     [Fact]

@@ -101,6 +101,26 @@ public class PlayTests
     }
 
     [Fact]
+    public void PooledObjectSpawnsWhereAskedAndARollAboveEveryThresholdSpawnsNothing()
+    {
+        Game.Start();
+        Game.Click("TouchStartBtn");
+        var spawner = SingletonGameObject<ObjectController>.Instance;
+        spawner.ClearAllObjects();
+        Assert.Empty(All<ObjectBase>());
+        spawner.SpawnObject(9, -1, 10);
+        var spawned = Assert.Single(All<ObjectBase>());
+        Assert.Equal((9f, -1f), (spawned.transform.position.x, spawned.transform.position.y));
+
+        foreach (var row in DataLoader.t_fieldItem.Data.Values)
+        {
+            row.Jewel1 = row.Jewel2 = row.Jewel3 = row.Jewel4 = row.Jewel5 = row.Mini = 0;
+        }
+        spawner.SpawnObject(11, 0, 10);
+        Assert.Single(All<ObjectBase>());
+    }
+
+    [Fact]
     public void RoundWithoutTapsEndsOnTheLowerLine()
     {
         Game.Start();
@@ -162,7 +182,7 @@ public class PlayTests
         });
         Assert.Contains("show interstitial", output);
 
-        Game.Start();
+        Game.Start("p2");
         UserInfo.NoAds = 1;
         output = Game.Printed(() =>
         {
@@ -175,5 +195,6 @@ public class PlayTests
             }
         });
         Assert.DoesNotContain("show interstitial", output);
+        Assert.Equal(3, output.Split("ReportProgress achievement_play").Length - 1);
     }
 }

@@ -10,7 +10,7 @@ namespace Utilities
             T[] components = tr.GetComponentsInChildren<T>();
             components = components.Where((T p) =>
             {
-                return p.GetHashCode() != tr.GetHashCode();
+                return (p as Component).transform != tr;
             }).ToArray();
 
             return components;
