@@ -1,4 +1,3 @@
-using Fully.SerializableDictionary.Scripts;
 using System;
 using static UnityEngine.PlayerPrefs;
 using UnityEngine;
