@@ -73,21 +73,21 @@ public class UIGameResult : UIBase
 			_bestIcon.gameObject.SetActive(true);
 		}
 
-		Transform transform = base.transform.Find("sprScore");
-		var numberImgs = transform.gameObject.GetComponent<UINumbers>();
+		Transform scoreTransform = base.transform.Find("sprScore");
+		var numberImgs = scoreTransform.gameObject.GetComponent<UINumbers>();
 		numberImgs.Initialize(UserInfo.CurScore);
 		var width = numberImgs.TotalWidth;
-		Vector3 pos = transform.localPosition;
+		Vector3 pos = scoreTransform.localPosition;
 		// Shifting by half the total width centres the digit strip, which grows from its left
 		// anchor. A 200-wide score moves to x = 100.
 		pos.x = width / 2;
-		transform.localPosition = pos;
+		scoreTransform.localPosition = pos;
 
-		var num = _bestIcon.width;
+		var iconSize = _bestIcon.width;
 		// The best-score badge sits left of the centred score: its right edge is 10 units before
 		// the number's left edge, and it is raised a third of its own size. With width 200 and
 		// icon 60 the score spans -100..100 and the icon starts at x = -170.
-		_bestIcon.SetRect(-pos.x - num - 10, pos.y + num / 3, num, num);
+		_bestIcon.SetRect(-pos.x - iconSize - 10, pos.y + iconSize / 3, iconSize, iconSize);
 
 		_txtJewel.text = UserInfo.TotalJewel.ToString();
 

@@ -61,16 +61,16 @@ public class UIMain : UIBase
 		// signed-in players.
 		if (PlayerPrefs.HasKey(UserInfo.PrefKey_IsGuest)) { ComponentUtil.SetChildComponent(base.transform, ref _guestIcon, "guestIcon"); _guestIcon.gameObject.SetActive(true); }
 		
-		Transform transform = base.transform.Find("sprScore");
-		var numberImgs = transform.gameObject.GetComponent<UINumbers>();
+		Transform scoreTransform = base.transform.Find("sprScore");
+		var numberImgs = scoreTransform.gameObject.GetComponent<UINumbers>();
 		numberImgs.Initialize(UserInfo.BestScore);
 		var width = numberImgs.TotalWidth;
-		Vector3 pos = transform.localPosition;
+		Vector3 pos = scoreTransform.localPosition;
 		pos.x = width/2;
-		transform.localPosition = pos;
+		scoreTransform.localPosition = pos;
 
-		var num = _bestIcon.width;
-		_bestIcon.SetRect(-pos.x - num - 10, pos.y + num / 3, num, num);
+		var iconSize = _bestIcon.width;
+		_bestIcon.SetRect(-pos.x - iconSize - 10, pos.y + iconSize / 3, iconSize, iconSize);
 		
 		_txtJewel.text = UserInfo.TotalJewel.ToString();
 

@@ -101,24 +101,24 @@ public class UIManager : SingletonGameObject<UIManager>
                 throw new ArgumentOutOfRangeException();
         }
 
-        UIBase uIBase = UnityEngine.Object.Instantiate(prefaByUiType, uiRoot.transform);
+        UIBase ui = Instantiate(prefaByUiType, uiRoot.transform);
 
         // Depth is read from the current top before the push, so a new panel sits one level above
         // it. A common popup goes five above, so a top at depth 3 gives the popup 8.
-        uIBase.GetComponent<UIPanel>().depth = GetCurUIDepth() + 1;
-        if (uIBase.uiType.Equals(UIType.CommonPopup))
-            uIBase.GetComponent<UIPanel>().depth = GetCurUIDepth() + 5;
+        ui.GetComponent<UIPanel>().depth = GetCurUIDepth() + 1;
+        if (ui.uiType.Equals(UIType.CommonPopup))
+            ui.GetComponent<UIPanel>().depth = GetCurUIDepth() + 5;
 
         // Pushes each panel back along z by 1000 per depth level. A panel at depth 4 sits at z =
         // -4000.
-        uIBase.transform.localPosition = Vector3.back * uIBase.GetComponent<UIPanel>().depth * 1000;
+        ui.transform.localPosition = Vector3.back * ui.GetComponent<UIPanel>().depth * 1000;
 
         // The UI is pushed before Initialize, so GetCurUI already returns it while it initializes.
-        uiStack.Push(uIBase);
+        uiStack.Push(ui);
 
-        uIBase.Initialize();
+        ui.Initialize();
 
-        return uIBase;
+        return ui;
     }
 
     public UIBase GetCurUI()
