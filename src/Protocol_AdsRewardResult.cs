@@ -47,10 +47,10 @@ public class ProtocolData_AdsRewardResult : ProtocolManager.ProtocolRecvDataBase
         if (!IsSuccess)
         {
             // Shows text 2040; its OK button closes the UI on top.
-            SingletonGameObject<UIManager>.Instance.OpenPopup(2040, 0, new EventDelegate.Callback(() =>
+            SingletonGameObject<UIManager>.Instance.OpenPopup(2040, 0, () =>
             {
                 SingletonGameObject<UIManager>.Instance.CloseUI();
-            }));
+            });
 
             return;
         }
@@ -67,9 +67,9 @@ public class ProtocolData_AdsRewardResult : ProtocolManager.ProtocolRecvDataBase
         UserInfo.setNextShowADTime(DateTime.Now.AddSeconds(DataLoader.t_advertisement[UserInfo.CurAdsRewardKey].CoolTime));
 
         var popup = SingletonGameObject<UIManager>.Instance.OpenUI(UIType.RewardResult) as UIRewardResult;
-        popup.Initialize(string.Format(DataLoader.t_textList[10], gainJewel), 1, 0, new EventDelegate.Callback(() =>
+        popup.Initialize(string.Format(DataLoader.t_textList[10], gainJewel), 1, 0, () =>
         {
             SingletonGameObject<UIManager>.Instance.CloseUI();
-        }));
+        });
     }
 }

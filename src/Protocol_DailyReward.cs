@@ -90,10 +90,10 @@ public class ProtocolData_DailyReward : ProtocolManager.ProtocolRecvDataBase
         }
 
         var popup = SingletonGameObject<UIManager>.Instance.OpenUI(UIType.RewardResult) as UIRewardResult;
-        popup.Initialize(text, reward, prevPrizeKey, new EventDelegate.Callback(() =>
+        popup.Initialize(text, reward, prevPrizeKey, () =>
         {
             SingletonGameObject<UIManager>.Instance.CloseUI();
-        }));
+        });
 
         // The result popup was just opened, so this refreshes the popup itself and not the screen
         // beneath it.

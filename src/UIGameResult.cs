@@ -35,28 +35,28 @@ public class UIGameResult : UIBase
 
 	public override void Initialize()
 	{
-		base.uiType = UIType.Result;
+		uiType = UIType.Result;
 		base.Initialize();
 
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnRestart, "RestartBtn", new EventDelegate.Callback(OnClickRestart));
-		ComponentUtil.SetChildComponent(base.transform, ref _txtRestart, "RestartBtn/Label");
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnShare, "ShareBtn", new EventDelegate.Callback(OnClickShare));
-		ComponentUtil.SetChildComponent(base.transform, ref _txtAdsTime, "Icons/rewardAds/_txtTime");//광고시청
-		ComponentUtil.SetChildComponent(base.transform, ref _txtShare, "ShareBtn/Label");
-		ComponentUtil.SetChildComponent(base.transform, ref _bestIcon, "_imgBestIcon");
-		ComponentUtil.SetChildComponent(base.transform, ref _txtJewel, "Jewel/_txtJewel"); //Jewel
-		ComponentUtil.SetChildComponent(base.transform, ref _challPopup, "Icons/challenge/notifi"); //뱃지
-		ComponentUtil.SetChildComponent(base.transform, ref _bubblPopup, "Icons/bubbleList/notifi");
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnRestart, "RestartBtn", OnClickRestart);
+		ComponentUtil.SetChildComponent(transform, ref _txtRestart, "RestartBtn/Label");
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnShare, "ShareBtn", OnClickShare);
+		ComponentUtil.SetChildComponent(transform, ref _txtAdsTime, "Icons/rewardAds/_txtTime");//광고시청
+		ComponentUtil.SetChildComponent(transform, ref _txtShare, "ShareBtn/Label");
+		ComponentUtil.SetChildComponent(transform, ref _bestIcon, "_imgBestIcon");
+		ComponentUtil.SetChildComponent(transform, ref _txtJewel, "Jewel/_txtJewel"); //Jewel
+		ComponentUtil.SetChildComponent(transform, ref _challPopup, "Icons/challenge/notifi"); //뱃지
+		ComponentUtil.SetChildComponent(transform, ref _bubblPopup, "Icons/bubbleList/notifi");
 
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnNoAds, "Icons/noads", new EventDelegate.Callback(this.onClickNoAds));//No Ads
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnChallenge, "Icons/challenge", new EventDelegate.Callback(this.onClickChallenge));//챌린지
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnChallenge, "Icons/challenge", new EventDelegate.Callback(this.onClickChallenge));//챌린지
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnAchieve, "Icons/achieve", new EventDelegate.Callback(SingletonGameObject<GamePlatformManager>.Instance.OpenAchievement));//업적
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnRanking, "Icons/ranking", new EventDelegate.Callback(SingletonGameObject<GamePlatformManager>.Instance.OpenLeaderboard));//랭킹
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnRewardAds, "Icons/rewardAds", new EventDelegate.Callback(this.onClickRewardAds));//광고보고보상받기
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnShop, "Icons/Shop", new EventDelegate.Callback(this.onClickJewelShop));//프리미엄 상품
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnBubbleList, "Icons/bubbleList", new EventDelegate.Callback(this.onClickBubbleList));//버블도감
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnSettings, "Icons/Settings", new EventDelegate.Callback(this.onClickSettings));//설정
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnNoAds, "Icons/noads", onClickNoAds);//No Ads
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnChallenge, "Icons/challenge", onClickChallenge);//챌린지
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnChallenge, "Icons/challenge", onClickChallenge);//챌린지
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnAchieve, "Icons/achieve", SingletonGameObject<GamePlatformManager>.Instance.OpenAchievement);//업적
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnRanking, "Icons/ranking", SingletonGameObject<GamePlatformManager>.Instance.OpenLeaderboard);//랭킹
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnRewardAds, "Icons/rewardAds", onClickRewardAds);//광고보고보상받기
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnShop, "Icons/Shop", onClickJewelShop);//프리미엄 상품
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnBubbleList, "Icons/bubbleList", onClickBubbleList);//버블도감
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnSettings, "Icons/Settings", onClickSettings);//설정
 
 		Refresh();
 	}
@@ -73,7 +73,7 @@ public class UIGameResult : UIBase
 			_bestIcon.gameObject.SetActive(true);
 		}
 
-		Transform scoreTransform = base.transform.Find("sprScore");
+		Transform scoreTransform = transform.Find("sprScore");
 		var numberImgs = scoreTransform.gameObject.GetComponent<UINumbers>();
 		numberImgs.Initialize(UserInfo.CurScore);
 		var width = numberImgs.TotalWidth;
@@ -177,14 +177,14 @@ public class UIGameResult : UIBase
 
 		string pid = string.Empty;
 		pid = DataLoader.t_shop[5].AndroidPID;
-		SingletonGameObject<UIManager>.Instance.OpenPopup(string.Format(DataLoader.t_textList[2059], SingletonGameObject<UnityIAPManager>.Instance.ShopPriceData(pid)), 1, new EventDelegate.Callback(() =>
+		SingletonGameObject<UIManager>.Instance.OpenPopup(string.Format(DataLoader.t_textList[2059], SingletonGameObject<UnityIAPManager>.Instance.ShopPriceData(pid)), 1, () =>
 		{
 			SingletonGameObject<UnityIAPManager>.Instance.PurchaseButtonClick(pid, 5);
 			SingletonGameObject<UIManager>.Instance.CloseUI();
-		}), new EventDelegate.Callback(() =>
+		}, () =>
 		{
 			SingletonGameObject<UIManager>.Instance.CloseUI();
-		}));
+		});
 	}
 
 	private void onClickChallenge()
@@ -258,14 +258,14 @@ public class UIGameResult : UIBase
 
 	public override void OnBackButtonEvent()
 	{
-		SingletonGameObject<UIManager>.Instance.OpenPopup((int)PopupType.ExitGame, 0, new EventDelegate.Callback(() =>
+		SingletonGameObject<UIManager>.Instance.OpenPopup((int)PopupType.ExitGame, 0, () =>
 		{
 			Application.Quit();
-		}),
-		new EventDelegate.Callback(() =>
+		},
+		() =>
 		{
 			SingletonGameObject<UIManager>.Instance.CloseUI();
-		}));
+		});
 	}
 
 	/// <summary>
@@ -274,6 +274,6 @@ public class UIGameResult : UIBase
 	public void OnDestroy()
 	{
 		SingletonGameObject<UIManager>.Instance.CloseUIGameReulst();
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 }

@@ -28,16 +28,16 @@ public class UIJewelShop : UIBase
 		uiType = UIType.JewelShop;
 		base.Initialize();
 
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _backBtn, "_backBtn", new EventDelegate.Callback(OnBackButtonEvent));
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _slot1, "frame/slot_1", new EventDelegate.Callback(this.onClickCell1));
-		ComponentUtil.SetChildComponent(base.transform, ref _txtPrice1, "frame/slot_1/txt_price");
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _slot2, "frame/slot_2", new EventDelegate.Callback(this.onClickCell2));
-		ComponentUtil.SetChildComponent(base.transform, ref _txtPrice2, "frame/slot_2/txt_price");
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _slot3, "frame/slot_3", new EventDelegate.Callback(this.onClickCell3));
-		ComponentUtil.SetChildComponent(base.transform, ref _txtPrice3, "frame/slot_3/txt_price");
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _slot4, "frame/slot_4", new EventDelegate.Callback(this.onClickCell4));
-		ComponentUtil.SetChildComponent(base.transform, ref _txtPrice4, "frame/slot_4/txt_price");
-		ComponentUtil.SetChildComponent(base.transform, ref _txtJewel, "Jewel/_txtJewel"); //Jewel
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _backBtn, "_backBtn", OnBackButtonEvent);
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _slot1, "frame/slot_1", onClickCell1);
+		ComponentUtil.SetChildComponent(transform, ref _txtPrice1, "frame/slot_1/txt_price");
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _slot2, "frame/slot_2", onClickCell2);
+		ComponentUtil.SetChildComponent(transform, ref _txtPrice2, "frame/slot_2/txt_price");
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _slot3, "frame/slot_3", onClickCell3);
+		ComponentUtil.SetChildComponent(transform, ref _txtPrice3, "frame/slot_3/txt_price");
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _slot4, "frame/slot_4", onClickCell4);
+		ComponentUtil.SetChildComponent(transform, ref _txtPrice4, "frame/slot_4/txt_price");
+		ComponentUtil.SetChildComponent(transform, ref _txtJewel, "Jewel/_txtJewel"); //Jewel
 		_txtJewel.text = UserInfo.TotalJewel.ToString(); //Jewel
 
 		Refresh();

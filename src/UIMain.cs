@@ -31,24 +31,24 @@ public class UIMain : UIBase
 
 	public override void Initialize()
 	{
-		base.uiType = UIType.MainMenu;
+		uiType = UIType.MainMenu;
 		base.Initialize();
 
-		ComponentUtil.SetChildComponent(base.transform, ref _txtJewel, "Jewel/_txtJewel"); //Jewel
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnPlay, "TouchStartBtn", new EventDelegate.Callback(OnClickPlayGame));
-		ComponentUtil.SetChildComponent(base.transform, ref _bestIcon, "_imgBestIcon");
+		ComponentUtil.SetChildComponent(transform, ref _txtJewel, "Jewel/_txtJewel"); //Jewel
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnPlay, "TouchStartBtn", OnClickPlayGame);
+		ComponentUtil.SetChildComponent(transform, ref _bestIcon, "_imgBestIcon");
 		
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnNoAds, "Icons/noads", new EventDelegate.Callback(this.onClickNoAds));//No Ads
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnChallenge, "Icons/challenge", new EventDelegate.Callback(this.onClickChallenge));//챌린지
-		ComponentUtil.SetChildComponent(base.transform, ref _challPopup, "Icons/challenge/notifi"); //뱃지
-		ComponentUtil.SetChildComponent(base.transform, ref _bubblPopup, "Icons/bubbleList/notifi");
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnAchieve, "Icons/achieve", new EventDelegate.Callback(SingletonGameObject<GamePlatformManager>.Instance.OpenAchievement));//업적
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnRanking, "Icons/ranking", new EventDelegate.Callback(SingletonGameObject<GamePlatformManager>.Instance.OpenLeaderboard));//랭킹
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnRewardAds, "Icons/rewardAds", new EventDelegate.Callback(this.onClickRewardAds));//광고보고보상받기
-		ComponentUtil.SetChildComponent(base.transform, ref _txtAdsTime, "Icons/rewardAds/_txtTime"); //광고시청
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnShop, "Icons/Shop", new EventDelegate.Callback(this.onClickJewelShop));//프리미엄 상품
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnBubbleList, "Icons/bubbleList", new EventDelegate.Callback(this.onClickBubbleList));//버블도감
-		ComponentUtil.SetChildComponentWithClickAction(base.transform, ref _btnSettings, "Icons/Settings", new EventDelegate.Callback(this.onClickSettings));//설정
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnNoAds, "Icons/noads", onClickNoAds);//No Ads
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnChallenge, "Icons/challenge", onClickChallenge);//챌린지
+		ComponentUtil.SetChildComponent(transform, ref _challPopup, "Icons/challenge/notifi"); //뱃지
+		ComponentUtil.SetChildComponent(transform, ref _bubblPopup, "Icons/bubbleList/notifi");
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnAchieve, "Icons/achieve", SingletonGameObject<GamePlatformManager>.Instance.OpenAchievement);//업적
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnRanking, "Icons/ranking", SingletonGameObject<GamePlatformManager>.Instance.OpenLeaderboard);//랭킹
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnRewardAds, "Icons/rewardAds", onClickRewardAds);//광고보고보상받기
+		ComponentUtil.SetChildComponent(transform, ref _txtAdsTime, "Icons/rewardAds/_txtTime"); //광고시청
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnShop, "Icons/Shop", onClickJewelShop);//프리미엄 상품
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnBubbleList, "Icons/bubbleList", onClickBubbleList);//버블도감
+		ComponentUtil.SetChildComponentWithClickAction(transform, ref _btnSettings, "Icons/Settings", onClickSettings);//설정
 
 		Refresh();
 	}
@@ -59,9 +59,9 @@ public class UIMain : UIBase
 
 		// The guest icon is looked up lazily and only for guests, so _guestIcon stays unset for
 		// signed-in players.
-		if (PlayerPrefs.HasKey(UserInfo.PrefKey_IsGuest)) { ComponentUtil.SetChildComponent(base.transform, ref _guestIcon, "guestIcon"); _guestIcon.gameObject.SetActive(true); }
+		if (PlayerPrefs.HasKey(UserInfo.PrefKey_IsGuest)) { ComponentUtil.SetChildComponent(transform, ref _guestIcon, "guestIcon"); _guestIcon.gameObject.SetActive(true); }
 		
-		Transform scoreTransform = base.transform.Find("sprScore");
+		Transform scoreTransform = transform.Find("sprScore");
 		var numberImgs = scoreTransform.gameObject.GetComponent<UINumbers>();
 		numberImgs.Initialize(UserInfo.BestScore);
 		var width = numberImgs.TotalWidth;
@@ -137,14 +137,14 @@ public class UIMain : UIBase
 
 		string pid = string.Empty;
 		pid = DataLoader.t_shop[5].AndroidPID;
-		SingletonGameObject<UIManager>.Instance.OpenPopup(string.Format(DataLoader.t_textList[2059], SingletonGameObject<UnityIAPManager>.Instance.ShopPriceData(pid)), 1, new EventDelegate.Callback(() =>
+		SingletonGameObject<UIManager>.Instance.OpenPopup(string.Format(DataLoader.t_textList[2059], SingletonGameObject<UnityIAPManager>.Instance.ShopPriceData(pid)), 1, () =>
 		{
 			SingletonGameObject<UnityIAPManager>.Instance.PurchaseButtonClick(pid, 5);
 			SingletonGameObject<UIManager>.Instance.CloseUI();
-		}), new EventDelegate.Callback(() =>
+		}, () =>
 		{
 			SingletonGameObject<UIManager>.Instance.CloseUI();
-		}));
+		});
 	}
 
 	private void onClickChallenge()
@@ -207,13 +207,13 @@ public class UIMain : UIBase
 
 	public override void OnBackButtonEvent()
 	{
-		SingletonGameObject<UIManager>.Instance.OpenPopup((int)PopupType.ExitGame, 0, new EventDelegate.Callback(() =>
+		SingletonGameObject<UIManager>.Instance.OpenPopup((int)PopupType.ExitGame, 0, () =>
 		{
 			Application.Quit();
-		}),
-		new EventDelegate.Callback(() =>
+		},
+		() =>
 		{
 			SingletonGameObject<UIManager>.Instance.CloseUI();
-		}));
+		});
 	}
 }
