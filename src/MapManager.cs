@@ -56,9 +56,9 @@ public class MapManager : SingletonGameObject<MapManager>
         templiUpPos = new List<Vector3>();
         templiDownPos = new List<Vector3>();
 
-        int gameStatus = (int)GameManager.Instance.gs;
+        GameState gameStatus = GameManager.Instance.gs;
 
-        if (gameStatus == (int)GameState.LobbyMove || gameStatus == (int)GameState.Pause || gameStatus == (int)GameState.Ready)
+        if (gameStatus == GameState.LobbyMove || gameStatus == GameState.Pause || gameStatus == GameState.Ready)
         {
             curMap = Instantiate(Resources.Load("Objects/Prefab/Stage"), new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
             curMap.transform.localScale = Vector3.one;

@@ -19,8 +19,7 @@ public class NativeManager : MonoBehaviour
 
 	public static string currentLocale()
 	{
-		string returnValue = string.Empty;
-		returnValue = PlayerPrefs.GetString("CountryCode", string.Empty);
+		string returnValue = PlayerPrefs.GetString("CountryCode", string.Empty);
 
 		if (string.IsNullOrEmpty(returnValue))
 		{
@@ -31,30 +30,22 @@ public class NativeManager : MonoBehaviour
 
 	public static string currentLanguage()
 	{
-		string returnValue = string.Empty;
-		returnValue = curActivity.Call<string>("GetAndroidCurrentLanguage");
-		return returnValue;
+		return curActivity.Call<string>("GetAndroidCurrentLanguage");
 	}
 
 	public static string deviceOSVersion()
 	{
-		string returnValue = string.Empty;
-		returnValue = SystemInfo.operatingSystem;
-		return returnValue;
+		return SystemInfo.operatingSystem;
 	}
 
 	public static string deviceModelName()
 	{
-		string returnValue = string.Empty;
-		returnValue = curActivity.Call<string>("GetAndroidModelName");
-		return returnValue;
+		return curActivity.Call<string>("GetAndroidModelName");
 	}
 
 	public static string BundleVersion()
 	{
-		string returnValue = string.Empty;
-		returnValue = curActivity.Call<string>("GetBuildVersion");
-		return returnValue;
+		return curActivity.Call<string>("GetBuildVersion");
 	}
 
 	public static string devicePushKey()

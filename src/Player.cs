@@ -122,10 +122,9 @@ public class Player : MonoBehaviour
                 // Game camera to screen, then NGUI camera back to world, so the effect lands over
                 // the bubble on the UI layer.
                 Vector3 target = Camera.main.WorldToScreenPoint(result);                            
-                Vector3 screenPos = UICamera.currentCamera.ScreenToWorldPoint(target);
-                screenPos = new Vector3(screenPos.x, screenPos.y, 0);                
-                Vector3 worldPos = screenPos;
-                EffectPoolObject eff = ObjectPoolManager.Instance.PlayEffect(enumParticleType.touchEffect, worldPos);
+                Vector3 worldPos = UICamera.currentCamera.ScreenToWorldPoint(target);
+                worldPos = new Vector3(worldPos.x, worldPos.y, 0);                
+                ObjectPoolManager.Instance.PlayEffect(enumParticleType.touchEffect, worldPos);
                 }
         catch (System.NullReferenceException)
                 {

@@ -77,7 +77,7 @@ public class SoundManager : SingletonGameObject<SoundManager>
 		}
 		
 		var tempAudioSource = GetAudioSource(true);
-		tempAudioSource.volume = (float) 0.8;
+		tempAudioSource.volume = 0.8f;
 		if (tempAudioSource.isPlaying && _curBGSource == source)
 			return;
 

@@ -86,13 +86,8 @@ public class Stage : MonoBehaviour {
         upLineRender.SetPositions(upPositions.ToArray());
         downLineRender.SetPositions(downPositions.ToArray());
 
-        Vector2[] vector = null;
-
-        vector = Util.ConvertArray(upPositions.ToArray());
-        upLineRender.GetComponent<EdgeCollider2D>().points = vector;
-
-        vector = Util.ConvertArray(downPositions.ToArray());
-        downLineRender.GetComponent<EdgeCollider2D>().points = vector;
+        upLineRender.GetComponent<EdgeCollider2D>().points = Util.ConvertArray(upPositions.ToArray());
+        downLineRender.GetComponent<EdgeCollider2D>().points = Util.ConvertArray(downPositions.ToArray());
     }
 
     
@@ -119,13 +114,8 @@ public class Stage : MonoBehaviour {
         downLineRender.SetPositions(downPositions.ToArray());
 
 
-        Vector2[] vector = null;
-
-        vector = Util.ConvertArray(upPositions.ToArray());
-        upLineRender.GetComponent<EdgeCollider2D>().points = vector;
-
-        vector = Util.ConvertArray(downPositions.ToArray());
-        downLineRender.GetComponent<EdgeCollider2D>().points = vector;
+        upLineRender.GetComponent<EdgeCollider2D>().points = Util.ConvertArray(upPositions.ToArray());
+        downLineRender.GetComponent<EdgeCollider2D>().points = Util.ConvertArray(downPositions.ToArray());
 
         // The map manager is handed the new points each time so spawning follows the lines.
         SingletonGameObject<MapManager>.Instance.getPos(upPositions.ToArray(), true);

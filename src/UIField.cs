@@ -55,7 +55,7 @@ public class UIField : UIBase
         {
             Vector3 _TouchPoint = Input.mousePosition;
             Vector3 _WorldPoint = UICamera.currentCamera.ScreenToWorldPoint(_TouchPoint);
-            EffectPoolObject effect = ObjectPoolManager.Instance.PlayEffect(enumParticleType.touchEffect, (Vector2)_WorldPoint, transform);
+            ObjectPoolManager.Instance.PlayEffect(enumParticleType.touchEffect, _WorldPoint, transform);
             // The pool is cleared right after each touch effect is played.
             ObjectPoolManager.Instance.ClearEffectPool();
         }

@@ -175,8 +175,7 @@ public class UIGameResult : UIBase
 	{
 		if (UserInfo.NoAds == 1) { return; }
 
-		string pid = string.Empty;
-		pid = DataLoader.t_shop[5].AndroidPID;
+		string pid = DataLoader.t_shop[5].AndroidPID;
 		SingletonGameObject<UIManager>.Instance.OpenPopup(string.Format(DataLoader.t_textList[2059], SingletonGameObject<UnityIAPManager>.Instance.ShopPriceData(pid)), 1, () =>
 		{
 			SingletonGameObject<UnityIAPManager>.Instance.PurchaseButtonClick(pid, 5);
