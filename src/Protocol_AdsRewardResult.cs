@@ -38,7 +38,7 @@ public class ProtocolData_AdsRewardResult : ProtocolManager.ProtocolRecvDataBase
     {
         get
         {
-            return Code == 0;
+            return Code == (int)API_ERROR.ERR_SUCCESS;
         }
     }
 

@@ -53,7 +53,7 @@ public class ProtocolData_AppVerCheck : ProtocolManager.ProtocolRecvDataBase
         {
             // Reading IsSuccess sets ServerChecking when Code is 2001. The success result itself
             // still comes from the base rule.
-            if (Code == 2001)
+            if (Code == (int)API_ERROR.ERR_CHECKUP)
             {
                 UserInfo.ServerChecking = true;
             }
